@@ -127,6 +127,9 @@ public static class Program
         menu.levelSelectPanel = Make("LevelSelectPanel");
         menu.menuPanel = Make("MenuPanel");
         menu.settingsPanel = Make("SettingsPanel", active: false);
+        menu.volumeSlider = Make("VolumeSlider", menu.settingsPanel.transform).AddComponent<Slider>();
+        menu.volumeSlider.value = 1;
+        Make("Camera").AddComponent<AudioListener>();
         menu.creditsPanel = Make("CreditsPanel");
         menu.exitPanel = Make("ExitPanel", active: false);
         menu.fadePanel = Make("FadePanel", active: false);

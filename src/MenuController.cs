@@ -19,6 +19,7 @@ public class MenuController : MonoBehaviour
     public Button settingsButton;
     public Button creditsButton;
     public Button exitButton;
+    public Slider volumeSlider;
 
     private bool shake;
     private bool creditsShown;
@@ -53,17 +54,17 @@ public class MenuController : MonoBehaviour
 
     public void ShowSettings()
     {
-
+        settingsPanel.SetActive(true);
     }
 
     public void HideSettings()
     {
-        
+        settingsPanel.SetActive(false);
     }
 
     public void OnVolumeChange()
     {
-
+        AudioListener.volume = volumeSlider.value;
     }
 
     public void ToggleCredits()

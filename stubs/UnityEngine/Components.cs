@@ -75,6 +75,12 @@ namespace UnityEngine
         public float volume = 1;
     }
 
+    public class AudioListener : Behaviour
+    {
+        // The game's master volume.
+        public static float volume { get; set; } = 1;
+    }
+
     public class Canvas : Behaviour
     {
         public int sortingOrder;
@@ -110,6 +116,11 @@ namespace UnityEngine.UI
     public class Button : Behaviour
     {
         public bool interactable = true;
+    }
+
+    public class Slider : Behaviour
+    {
+        public float value;
     }
 }
 
