@@ -1,5 +1,4 @@
-// The start: plays the engine's part for the scripts of src/ on the stand-in of stubs/UnityEngine. It builds
-// the scenes in code, runs frames and feeds input, contacts and button calls from typed commands.
+// The start: plays the engine's part on the stand-in, building the scenes and reading typed commands.
 using System;
 using System.Collections;
 using System.Globalization;
@@ -67,20 +66,20 @@ public static class Program
     // B enters A's trigger or hits A: each side's scripts hear of the other's collider.
     static void Contact(string message, GameObject a, GameObject b, Func<Collider2D, object> argument)
     {
-        Collider2D ca = a.GetComponent<Collider2D>() ?? throw new ArgumentException(a.name + " has no Collider2D");
-        Collider2D cb = b.GetComponent<Collider2D>() ?? throw new ArgumentException(b.name + " has no Collider2D");
-        a.SendMessage(message, argument(cb));
-        b.SendMessage(message, argument(ca));
+        a.SendMessage(message, argument(Collider(b)));
+        b.SendMessage(message, argument(Collider(a)));
     }
 
-    // As the inspector would: numbers, true or false, names of an enum, text, x,y or x,y,z vectors.
+    static Collider2D Collider(GameObject go) => go.GetComponent<Collider2D>() ?? throw new ArgumentException(go.name + " has no Collider2D");
+
+    // As the inspector would; vectors as x,y or x,y,z.
     static void Set(GameObject go, string component, string member, string text)
     {
         Component c = go.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == component) ?? throw new ArgumentException(go.name + " has no " + component);
         FieldInfo f = c.GetType().GetField(member);
         PropertyInfo p = c.GetType().GetProperty(member);
         Type type = f?.FieldType ?? p?.PropertyType ?? throw new ArgumentException(component + " has no " + member);
-        float[] v = type == typeof(Vector2) || type == typeof(Vector3) ? text.Split(',').Select(float.Parse).ToArray() : null;
+        float[] v = text.Contains(',') ? text.Split(',').Select(float.Parse).ToArray() : null;
         object value = type == typeof(Vector3) ? new Vector3(v[0], v[1], v.ElementAtOrDefault(2))
             : type == typeof(Vector2) ? new Vector2(v[0], v[1])
             : type.IsEnum ? Enum.Parse(type, text)
@@ -96,10 +95,9 @@ public static class Program
         Console.WriteLine($"{go.name} active {go.activeSelf} position {t.position} rotation {t.rotation.eulerAngles} scale {t.localScale}");
         foreach (Component c in go.GetComponents<Component>().Where(c => c != t))
         {
-            var members = c.GetType().GetFields().Select(f => (f.Name, f.DeclaringType, value: f.GetValue(c)))
-                .Concat(c.GetType().GetProperties().Select(p => (p.Name, p.DeclaringType, value: p.GetValue(c))))
-                .Where(m => m.DeclaringType != typeof(Component) && m.DeclaringType != typeof(UnityEngine.Object));
-            Console.WriteLine(c.GetType().Name + ": " + string.Join(", ", members.Select(m => m.Name + " " + Text(m.value))));
+            var members = c.GetType().GetFields().Select(f => f.Name + " " + Text(f.GetValue(c)))
+                .Concat(c.GetType().GetProperties().Select(p => p.Name + " " + Text(p.GetValue(c))));
+            Console.WriteLine(c.GetType().Name + ": " + string.Join(", ", members));
         }
     }
 
@@ -157,7 +155,6 @@ public static class Program
     static void Level1()
     {
         GameController gc = Make("GameController").AddComponent<GameController>();
-        gc.level = 1;
         gc.currentLevel = "Level1";
         gc.tutorialPanel = Make("TutorialPanel");
         gc.optionsPanel = Make("OptionsPanel");

@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine: plain physics, rendering, audio, animation and UI components holding
-// readable values, the inspector's attributes and scene loading. Nothing collides and nothing is drawn.
+// Stand-in for the Unity engine: plain components holding readable values, and scene loading.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -86,19 +85,22 @@ namespace UnityEngine
         public int sortingOrder;
     }
 
-    public class RangeAttribute(float min, float max) : Attribute
+    public class RangeAttribute : Attribute
     {
-        public readonly float min = min;
-        public readonly float max = max;
+        public RangeAttribute(float min, float max)
+        {
+        }
     }
 
     public class HideInInspectorAttribute : Attribute
     {
     }
 
-    public class HeaderAttribute(string header) : Attribute
+    public class HeaderAttribute : Attribute
     {
-        public readonly string header = header;
+        public HeaderAttribute(string header)
+        {
+        }
     }
 }
 
@@ -136,11 +138,10 @@ namespace UnityEngine.SceneManagement
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static Scene active;
 
-        // For the host: the code that builds a scene, under its name.
+        // For the host: the code that builds a scene.
         public static void Register(string sceneName, Action build) => scenes[sceneName] = build;
         public static Scene GetActiveScene() => active;
 
-        // The running scene's objects end and the named scene is built in their place.
         public static void LoadScene(string sceneName)
         {
             Action build = scenes.GetValueOrDefault(sceneName) ?? throw new ArgumentException("no scene named " + sceneName);

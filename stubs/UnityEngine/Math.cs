@@ -36,7 +36,6 @@ namespace UnityEngine
         public Vector3 normalized => magnitude > 1e-5f ? this * (1 / magnitude) : zero;
 
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-        public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => a + -b;
         public static Vector3 operator -(Vector3 a) => a * -1;
@@ -60,11 +59,7 @@ namespace UnityEngine
         public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
 
         // Forward along the direction, with no roll.
-        public static Quaternion LookRotation(Vector3 forward)
-        {
-            Vector3 f = forward.normalized;
-            return Euler(Degrees(MathF.Asin(-f.y)), Degrees(MathF.Atan2(f.x, f.z)), 0);
-        }
+        public static Quaternion LookRotation(Vector3 forward) => Euler(Degrees(MathF.Asin(-forward.normalized.y)), Degrees(MathF.Atan2(forward.x, forward.z)), 0);
 
         public Vector3 eulerAngles => new Vector3(
             Degrees(MathF.Asin(Math.Clamp(2 * (w * x - y * z), -1, 1))),
@@ -79,9 +74,8 @@ namespace UnityEngine
 
         public static Vector3 operator *(Quaternion q, Vector3 v)
         {
-            Vector3 u = new Vector3(q.x, q.y, q.z);
-            Vector3 t = 2 * Vector3.Cross(u, v);
-            return v + q.w * t + Vector3.Cross(u, t);
+            Quaternion r = q * new Quaternion(v.x, v.y, v.z, 0) * Inverse(q);
+            return new Vector3(r.x, r.y, r.z);
         }
 
         static Quaternion Axis(Vector3 axis, float degrees)
@@ -101,11 +95,7 @@ namespace UnityEngine
         public float b = b;
         public float a = a;
 
-        public static Color Lerp(Color from, Color to, float t)
-        {
-            t = Mathf.Clamp(t, 0, 1);
-            return new Color(from.r + (to.r - from.r) * t, from.g + (to.g - from.g) * t, from.b + (to.b - from.b) * t, from.a + (to.a - from.a) * t);
-        }
+        public static Color Lerp(Color from, Color to, float t) => new Color(Mathf.Lerp(from.r, to.r, t), Mathf.Lerp(from.g, to.g, t), Mathf.Lerp(from.b, to.b, t), Mathf.Lerp(from.a, to.a, t));
 
         public override string ToString() => $"RGBA({r:0.###}, {g:0.###}, {b:0.###}, {a:0.###})";
     }
@@ -116,7 +106,6 @@ namespace UnityEngine
         public static float Clamp(float value, float min, float max) => Math.Clamp(value, min, max);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp(t, 0, 1);
 
-        // Up from 0 to length and back down, over and over.
         public static float PingPong(float t, float length) => length - Math.Abs(t - MathF.Floor(t / (2 * length)) * 2 * length - length);
     }
 

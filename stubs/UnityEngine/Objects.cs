@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: objects, scripts, transforms, time, input and the frame step that the host runs.
+// Stand-in for the Unity engine: objects, scripts, transforms, time, input and the host's frame step.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,7 +17,7 @@ namespace UnityEngine
         // False for null and for destroyed objects.
         public static implicit operator bool(Object o) => o != null && !o.destroyed;
 
-        // Clones the object with its children and components; references among its own parts point into the clone.
+        // Clones the object with its children and components; references among them point into the clone.
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
         {
             Dictionary<object, object> map = original.transform.Tree().SelectMany(t => t.gameObject.components.Prepend<Object>(t.gameObject))
@@ -34,10 +34,6 @@ namespace UnityEngine
                 if (pair.Value is GameObject go)
                 {
                     Host.objects.Add(go);
-                }
-                if (pair.Value is MonoBehaviour script)
-                {
-                    script.started = false;
                 }
             }
             GameObject clone = (GameObject)map[original];
@@ -60,11 +56,11 @@ namespace UnityEngine
             }
             if (value is IList list)
             {
-                IList copy = value is Array array ? (IList)array.Clone() : (IList)Activator.CreateInstance(value.GetType());
+                IList copy = (IList)Activator.CreateInstance(value.GetType(), value is Array ? list.Count : 0);
                 for (int i = 0; i < list.Count; i++)
                 {
                     // An array holds its places already; a list grows.
-                    if (i < copy.Count)
+                    if (value is Array)
                     {
                         copy[i] = Map(list[i], map);
                     }
@@ -246,7 +242,7 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static float GetAxis(string axisName) => axes.GetValueOrDefault(axisName);
 
-        // For the host: a key goes down or up, an axis is held.
+        // For the host.
         public static void Press(KeyCode key)
         {
             if (held.Add(key))
@@ -274,7 +270,7 @@ namespace UnityEngine
         public static void Quit() => quitRequested = true;
     }
 
-    // The engine's part that the host drives: the running scene's objects, prefabs and the frame step.
+    // The engine's part that the host drives.
     public static class Host
     {
         public static readonly List<GameObject> objects = new List<GameObject>();
