@@ -216,10 +216,10 @@ public static class Program
         lever.smoothTime = 1;
         Make("Ceiling").AddComponent<Collider2D>();
         Make("Ground").AddComponent<Collider2D>();
-        WeaponScript turret = Make("Turret").AddComponent<WeaponScript>();
-        turret.firepoint = Make("Muzzle", turret.transform).transform;
-        turret.projectilePrefab = Host.Prefab(Make("Bullet"));
-        turret.projectilePrefab.AddComponent<SpriteRenderer>();
-        turret.grappleRate = 0.5f;
+        WeaponScript weapon = player.AddComponent<WeaponScript>();
+        weapon.firepoint = p.firePoint;
+        weapon.projectilePrefab = Host.Prefab(GameObject.Instantiate(p.grapple, Vector3.zero, Quaternion.identity));
+        weapon.projectilePrefab.name = "Hook";
+        weapon.grappleRate = 0.5f;
     }
 }

@@ -14,7 +14,7 @@ public class ParticleFX : MonoBehaviour
         rb.AddForce(force * Random.insideUnitCircle.normalized);
         rb.AddTorque(Random.Range(-torque, torque));
         transform.localScale = Vector3.one * Random.Range(0.35f, 0.6f);
-        transform.rotation = Quaternion.Euler(0, Random.Range(0, 360), 0);
+        transform.rotation = Quaternion.Euler(0, 0, Random.Range(0, 360));
         sprite.color = color;
         // Every particle removes itself after lifeTime seconds.
         Destroy(gameObject, lifeTime);
@@ -27,7 +27,7 @@ public class ParticleFX : MonoBehaviour
         rb.AddForce(force * Random.insideUnitCircle.normalized / 2.5f);
         rb.AddTorque(Random.Range(-torque, torque));
         transform.localScale = Vector3.one * Random.Range(0.45f, 0.8f);
-        transform.rotation = Quaternion.Euler(0, Random.Range(0, 360), 0);
+        transform.rotation = Quaternion.Euler(0, 0, Random.Range(0, 360));
         sprite.color = color;
         Destroy(gameObject, lifeTime);
     }

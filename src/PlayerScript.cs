@@ -148,7 +148,7 @@ public class PlayerScript : MonoBehaviour
         }
         else
         {
-            nozzle.rotation = Quaternion.Euler(new Vector3(nozzle.rotation.x, nozzle.rotation.y, -nozzleAngle));
+            nozzle.rotation = Quaternion.Euler(new Vector3(nozzle.rotation.eulerAngles.x, nozzle.rotation.eulerAngles.y, -nozzleAngle));
         }
     }
 

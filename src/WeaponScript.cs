@@ -22,7 +22,7 @@ public class WeaponScript : MonoBehaviour
         // lastFire starts at 0.
         if(Time.time > lastFire + grappleRate)
         {
-            Instantiate(projectilePrefab, firepoint.position, firepoint.rotation);
+            Instantiate(projectilePrefab, firepoint.position, firepoint.rotation).GetComponent<ProjectileScript>().Set(GetComponent<PlayerScript>());
             lastFire = Time.time;
         }
     }

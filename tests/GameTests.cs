@@ -154,12 +154,12 @@ public class GameTests
     }
 
     [Fact]
-    public void TurretFiresPerGrappleRate()
+    public void WeaponFiresHooksPerGrappleRate()
     {
         Load("Level1", "wait 0.6", "press Space", "wait 0.4", "release Space", "press Space", "wait 0.2");
-        Assert.Single(All("Bullet(Clone)"));
+        Assert.Equal(Find("FirePoint").transform.up * 10, (Vector3)Assert.Single(All("Hook(Clone)")).GetComponent<Rigidbody2D>().velocity);
         Run("release Space", "press Space", "wait 0.02");
-        Assert.Equal(2, All("Bullet(Clone)").Length);
+        Assert.Equal(2, All("Hook(Clone)").Length);
     }
 
     [Fact]
