@@ -94,17 +94,17 @@ public class PlayerScript : MonoBehaviour
 
     private void MoveChar()
     {
-        float z = Input.GetAxis("Horizontal");
+        float horizontal = Input.GetAxis("Horizontal");
 
-        // Scaling by deltaTime keeps the push per second independent of frame rate. For example, z
+        // Scaling by deltaTime keeps the push per second independent of frame rate. For example, horizontal
         // = 1 with accel 2 adds 2000 units of force per second.
-        rb.AddForce(new Vector2(z * 1000 * accel * Time.deltaTime, 0));
+        rb.AddForce(new Vector2(horizontal * 1000 * accel * Time.deltaTime, 0));
 
-        if (z < 0)
+        if (horizontal < 0)
         {
             FlipBody(false);
         }
-        else if (z > 0)
+        else if (horizontal > 0)
         {
             FlipBody(true);
         }
