@@ -20,10 +20,10 @@ public class ParticleFX : MonoBehaviour
         Destroy(gameObject, lifeTime);
     }
     
-    public void Initialize(Color color, float force, Vector2 dirr)
+    public void Initialize(Color color, float force, Vector2 direction)
     {
-        rb.AddForce(force * (dirr.normalized));
-        // An extra random push at 1/2.5 (40%) of the force scatters particles around dirr.
+        rb.AddForce(force * (direction.normalized));
+        // An extra random push at 1/2.5 (40%) of the force scatters particles around direction.
         rb.AddForce(force * Random.insideUnitCircle.normalized / 2.5f);
         rb.AddTorque(Random.Range(-torque, torque));
         transform.localScale = Vector3.one * Random.Range(0.45f, 0.8f);

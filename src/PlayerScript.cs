@@ -213,9 +213,9 @@ public class PlayerScript : MonoBehaviour
 
     }
 
-    private void FlipBody(bool dirr)
+    private void FlipBody(bool faceRight)
     {
-        if(dirr)
+        if(faceRight)
         {
             body.localScale = new Vector3(Mathf.Abs(body.localScale.x), body.localScale.y, body.localScale.z);
         }
