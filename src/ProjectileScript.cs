@@ -8,9 +8,9 @@ public class ProjectileScript : MonoBehaviour
     private bool isAttached;
     private PlayerScript ps;
 
-    public void Set(PlayerScript ps_)
+    public void Set(PlayerScript player)
     {
-        ps = ps_;
+        ps = player;
         // Launches along the hook's local up axis.
         rb.velocity = transform.up * speed;
         lineRenderer = GetComponent<LineRenderer>();
