@@ -158,7 +158,7 @@ public class PlayerScript : MonoBehaviour
         {
             case TempState.Medium:
                 // No cooldown is set here; BreakTether sets it when the tether is released.
-                ProjectileScript chain = Instantiate(grapple, firePoint.transform.position, firePoint.rotation).GetComponent<ProjectileScript>();
+                ProjectileScript chain = Instantiate(grapple, firePoint.position, firePoint.rotation).GetComponent<ProjectileScript>();
                 chain.Set(this);
                 break;
             case TempState.Hot:
